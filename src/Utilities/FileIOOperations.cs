@@ -127,7 +127,8 @@ namespace Utilities
             }
 
             // Check if our temp path exists, and if not create it.
-            if (false == Directory.Exists(strTempPath))
+            // The empty first part of a rooted path is the root, which exists.
+            if (0 != strTempPath.Length && false == Directory.Exists(strTempPath))
             {
                Directory.CreateDirectory(strTempPath);
             }

@@ -88,13 +88,17 @@ namespace Utilities.BRIVOVO
 
             // At this point, we assume that the systemId is prefixed with "xw"
             // Check the number directly after "xw" to determine the PlatformType
-            char chrGeneration = strSystemName[1];
-            int generation = Int32.Parse(chrGeneration.ToString());
+            int generation;
 
             // Handle the case of short custom system names, where the first character gives the generation.
             if (strSystemName.Length < 4)
             {
                 generation = Int32.Parse(strSystemName[0].ToString());
+            }
+            else
+            {
+                char chrGeneration = strSystemName[1];
+                generation = Int32.Parse(chrGeneration.ToString());
             }
 
             switch (generation)

@@ -111,7 +111,7 @@ namespace Utilities
 
             // no children on either side, so there is nothing to compare on the row level
             if (drArrLHSChildren.Length == 0 || drArrRHSChildren.Length == 0)
-                return new TableCompareResult(drArrRHSChildren, drArrLHSChildren, drArrChangedRows);
+                return new TableCompareResult(drArrLHSChildren, drArrRHSChildren, drArrChangedRows);
 
             // create the children LHS and RHS tables from the rows 
             DataTable dtLHSChildren = drArrLHSChildren[0].Table.Clone();
