@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using Utilities.BRIVOVO;
+using Xunit;
+
+namespace Utilities.Tests
+{
+    public class CabTests : IDisposable
+    {
+        private readonly string m_strDir = Directory.CreateTempSubdirectory().FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(m_strDir, true);
+        }
+
+        [Fact]
+        public void CreateCabThenExtractCabGivesTheFilesBack()
+        {
+            string strCab = Path.Combine(m_strDir, "files.cab");
+            using (TemporaryDirectory sourceDir = new TemporaryDirectory())
+            using (TemporaryDirectory targetDir = new TemporaryDirectory())
+            {
+                File.WriteAllText(Path.Combine(sourceDir.TempDirectoryString, "one.txt"), "first");
+                File.WriteAllText(Path.Combine(sourceDir.TempDirectoryString, "two.txt"), "second");
+
+                CabUtilities.CreateCab(strCab, sourceDir);
+                CabUtilities.ExtractCab(strCab, targetDir);
+
+                Assert.Equal("first", File.ReadAllText(Path.Combine(targetDir.TempDirectoryString, "one.txt")));
+                Assert.Equal("second", File.ReadAllText(Path.Combine(targetDir.TempDirectoryString, "two.txt")));
+            }
+        }
+
+        [Fact]
+        public void ExtractCabRejectsAMissingFileOrAWrongExtension()
+        {
+            string strDir = m_strDir;
+            string strZip = Path.Combine(strDir, "files.zip");
+            File.WriteAllText(strZip, "x");
+
+            Assert.Throws<ArgumentException>(() => CabUtilities.ExtractCab(Path.Combine(strDir, "missing.cab"), strDir));
+            Assert.Throws<ArgumentException>(() => CabUtilities.ExtractCab(strZip, strDir));
+        }
+    }
+}
