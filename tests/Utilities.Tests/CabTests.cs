@@ -5,15 +5,8 @@ using Xunit;
 
 namespace Utilities.Tests
 {
-    public class CabTests : IDisposable
+    public class CabTests : TempFolderTest
     {
-        private readonly string m_strDir = Directory.CreateTempSubdirectory().FullName;
-
-        public void Dispose()
-        {
-            Directory.Delete(m_strDir, true);
-        }
-
         [Fact]
         public void CreateCabThenExtractCabGivesTheFilesBack()
         {

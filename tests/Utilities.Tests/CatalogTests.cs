@@ -6,15 +6,8 @@ using Xunit;
 
 namespace Utilities.Tests
 {
-    public class CatalogTests : IDisposable
+    public class CatalogTests : TempFolderTest
     {
-        private readonly string m_strDir = Directory.CreateTempSubdirectory().FullName;
-
-        public void Dispose()
-        {
-            Directory.Delete(m_strDir, true);
-        }
-
         private const string Catalog =
             "<Manifest xmlns=\"openmanage/cm/dm\"><Bundle name=\"b\" /><InventoryComponent />" +
             "<Package path=\"p.exe\" /><Bundle /></Manifest>";

@@ -7,18 +7,8 @@ using Xunit;
 
 namespace Utilities.Tests
 {
-    public class FileTests : IDisposable
+    public class FileTests : TempFolderTest
     {
-        private readonly string m_strDir = Directory.CreateTempSubdirectory().FullName;
-
-        public void Dispose()
-        {
-            if (Directory.Exists(m_strDir))
-            {
-                Directory.Delete(m_strDir, true);
-            }
-        }
-
         [Fact]
         public void LoggerWritesToTheGivenWriterAndIgnoresADisposedOne()
         {
