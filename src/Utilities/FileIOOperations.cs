@@ -30,7 +30,7 @@ namespace Utilities
       {
          // Remove any trailing separator, and canonicalize the paths so that filters work.
          DirectoryInfo sourceDirectoryInfo = new DirectoryInfo(strSourcePath);
-         strSourcePath = sourceDirectoryInfo.FullName;
+         strSourcePath = sourceDirectoryInfo.FullName.TrimEnd(Path.DirectorySeparatorChar);
 
          // Find all files in the source path.
          List<String> files = FileIOOperations.FindAllFilesInDirectory(strSourcePath);
@@ -200,7 +200,19 @@ namespace Utilities
                DirectoryInfo[] subdirectories;
                if (true == bRecursive)
                {
-                  subdirectories = directoryInfo.GetDirectories();
+                  subdirectories = new DirectoryInfo[0];
+                  try
+                  {
+                     subdirectories = directoryInfo.GetDirectories();
+                  }
+                  catch (UnauthorizedAccessException e)
+                  {
+                     Logger.WriteLine(e.Message);
+                  }
+                  catch (DirectoryNotFoundException e)
+                  {
+                     Logger.WriteLine(e.Message);
+                  }
 
                   // Add each directory to the directories left to check.
                   foreach (DirectoryInfo subdirectoryInfo in subdirectories)
@@ -296,7 +308,15 @@ namespace Utilities
             // Process the Directories
             foreach (String dir in dirs)
             {
-               DeleteReadFilesAndDir(dir);
+               // A link to a folder is removed without following it, so the folder it points to is kept.
+               if (0 != (File.GetAttributes(dir) & FileAttributes.ReparsePoint))
+               {
+                  Directory.Delete(dir);
+               }
+               else
+               {
+                  DeleteReadFilesAndDir(dir);
+               }
             }
 
             // Remove the directory

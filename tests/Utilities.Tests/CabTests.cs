@@ -26,7 +26,7 @@ namespace Utilities.Tests
         }
 
         [Fact]
-        public void ExtractCabRejectsAMissingFileOrAWrongExtension()
+        public void CabFailuresAreReported()
         {
             string strDir = m_strDir;
             string strZip = Path.Combine(strDir, "files.zip");
@@ -34,6 +34,14 @@ namespace Utilities.Tests
 
             Assert.Throws<ArgumentException>(() => CabUtilities.ExtractCab(Path.Combine(strDir, "missing.cab"), strDir));
             Assert.Throws<ArgumentException>(() => CabUtilities.ExtractCab(strZip, strDir));
+
+            string strCorrupt = Path.Combine(strDir, "corrupt.cab");
+            File.WriteAllText(strCorrupt, "not a cab");
+            Assert.Throws<IOException>(() => CabUtilities.ExtractCab(strCorrupt, strDir));
+            using (TemporaryDirectory sourceDir = new TemporaryDirectory())
+            {
+                Assert.Throws<IOException>(() => CabUtilities.CreateCab(Path.Combine(strDir, "missing", "new.cab"), sourceDir));
+            }
         }
     }
 }

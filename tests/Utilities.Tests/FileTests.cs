@@ -48,6 +48,10 @@ namespace Utilities.Tests
             FileIOOperations.CopyDirectory(strSource, strTarget, false);
             Assert.Equal("kept", File.ReadAllText(Path.Combine(strTarget, "top.txt")));
 
+            string strSlashTarget = Directory.CreateDirectory(Path.Combine(m_strDir, "slash")).FullName;
+            FileIOOperations.CopyDirectory(strSource + Path.DirectorySeparatorChar, strSlashTarget);
+            Assert.Equal("inner", File.ReadAllText(Path.Combine(strSlashTarget, "sub", "inner.txt")));
+
             string strNested = Path.Combine(strTarget, "a", "b");
             FileIOOperations.ConstructNestedFoldersIfNeeded(strNested);
             Assert.True(Directory.Exists(strNested));
@@ -87,9 +91,13 @@ namespace Utilities.Tests
             string strFile = Path.Combine(strDir, "sub", "readonly.txt");
             File.WriteAllText(strFile, "x");
             File.SetAttributes(strFile, FileAttributes.ReadOnly);
+            string strKept = Directory.CreateDirectory(Path.Combine(m_strDir, "kept")).FullName;
+            File.WriteAllText(Path.Combine(strKept, "kept.txt"), "x");
+            Directory.CreateSymbolicLink(Path.Combine(strDir, "link"), strKept);
 
             FileIOOperations.DeleteDirectory(strDir);
             Assert.False(Directory.Exists(strDir));
+            Assert.True(File.Exists(Path.Combine(strKept, "kept.txt")));
             FileIOOperations.DeleteDirectory(strDir);
         }
 

@@ -55,6 +55,16 @@ namespace Utilities.Tests
             Assert.True(TableCompare.CompareField(dtLHS.Rows[1], dtRHS.Rows[2], "Value"));
             Assert.False(TableCompare.Compare(dtLHS.Rows[2], dtRHS.Rows[1]));
             Assert.Throws<ArgumentException>(() => TableCompare.Compare(dtLHS, dtRHS, new ArrayList()));
+
+            DataTable dtNumbers = new DataTable("N");
+            dtNumbers.Columns.Add("Key", typeof(int));
+            dtNumbers.Rows.Add(2);
+            dtNumbers.Rows.Add(10);
+            DataTable dtTen = dtNumbers.Clone();
+            dtTen.Rows.Add(10);
+            TableCompareResult numbers = TableCompare.Compare(dtNumbers, dtTen, dtNumbers.Columns);
+            Assert.Equal(2, Assert.Single(numbers.Removed)["Key"]);
+            Assert.Empty(numbers.Added);
         }
 
         [Fact]
@@ -107,7 +117,7 @@ namespace Utilities.Tests
             DataTable dtOld = MakeTable("T", "Id", "1");
             DataTable dtGone = MakeTable("Gone", "Id", "1");
             dsDestination.Tables.AddRange(new[] { dtOld, dtGone });
-            dsDestination.Relations.Add(new DataRelation("OldGone", dtOld.Columns["Id"], dtGone.Columns["Id"], false));
+            dsDestination.Relations.Add("OldGone", dtOld.Columns["Id"], dtGone.Columns["Id"]);
 
             TableOperations.CopyDataSet(dsSource, ref dsDestination);
             Assert.Equal(new[] { "T", "New" }, dsDestination.Tables.Cast<DataTable>().Select(dt => dt.TableName));
@@ -118,6 +128,14 @@ namespace Utilities.Tests
             DataSet dsNone = null;
             TableOperations.CopyDataSet(dsSource, ref dsNone);
             Assert.Same(dsSource, dsNone);
+
+            DataTable dtTyped = new DataTable("Typed");
+            dtTyped.Columns.Add("Id", typeof(int));
+            dtTyped.PrimaryKey = new[] { dtTyped.Columns["Id"] };
+            dtTyped.Rows.Add(5);
+            DataTable dtCopy = new DataTable();
+            TableOperations.CopyTable(dtTyped, dtCopy);
+            Assert.Equal(5, dtCopy.Rows.Find(5)["Id"]);
         }
 
         [Fact]
@@ -128,6 +146,7 @@ namespace Utilities.Tests
             Assert.Equal(2, dtDistinct.Columns.Count);
             Assert.Equal(new[] { "a", "ab" }, Values(dtDistinct, "A"));
             Assert.Null(TableOperations.SelectDistinct(dtTable, new string[0]));
+            Assert.Single(TableOperations.SelectDistinct(MakeTable("T", "N", "A", "a", "A"), new[] { "N" }).Rows.Cast<DataRow>());
 
             DataTable dtOne = MakeTable("T", "Name", "x", "y");
             DataTable dtTwo = MakeTable("T", "Name", "y", "z");
@@ -138,6 +157,9 @@ namespace Utilities.Tests
             TableOperations.SelectDistinctWithRef(ref dtRef, new[] { "A" });
             Assert.Equal("A", Assert.Single(dtRef.Columns.Cast<DataColumn>()).ColumnName);
             Assert.Equal(new[] { "a", "ab" }, Values(dtRef, "A"));
+            DataTable dtCases = MakeTable("T", "N", "A", "a", "A");
+            TableOperations.SelectDistinctWithRef(ref dtCases, new[] { "N" });
+            Assert.Single(dtCases.Rows.Cast<DataRow>());
         }
 
         [Fact]
@@ -172,6 +194,12 @@ namespace Utilities.Tests
             DataTable dtTarget = MakeTable("Target", "Name");
             TableOperations.ImportWithColumns(ref dtTarget, dtChild.Rows[0]);
             Assert.Equal("1", dtTarget.Rows[0]["Size"]);
+            DataTable dtNumbers = new DataTable();
+            dtNumbers.Columns.Add("Count", typeof(int));
+            dtNumbers.Rows.Add(7);
+            DataTable dtImported = new DataTable();
+            TableOperations.ImportWithColumns(ref dtImported, dtNumbers.Rows[0]);
+            Assert.Equal(7, dtImported.Rows[0]["Count"]);
 
             DataRow drClone = TableOperations.createRowClone(dtChild.Rows[1], dtTarget.NewRow(), dtChild.Columns);
             Assert.Equal("3", drClone["Size"]);

@@ -12,7 +12,8 @@ namespace Utilities.BRIVOVO
     {
         /// <summary>
         /// Makes a key from the row's values in every column of its table except the given ones.
-        /// Two rows get equal keys exactly when those values are equal.
+        /// Two rows get equal keys exactly when those values are equal, without regard to case
+        /// where the table compares strings that way.
         /// </summary>
         /// <param name="drRow">The row to make the key from.</param>
         /// <param name="strArrExcludedColumns">Names of the columns left out of the key.</param>
@@ -37,6 +38,10 @@ namespace Utilities.BRIVOVO
                 }
 
                 String strValue = drRow[dcColumn].ToString();
+                if (!drRow.Table.CaseSensitive)
+                {
+                    strValue = drRow.Table.Locale.TextInfo.ToUpper(strValue);
+                }
                 sbKey.Append(strValue.Length).Append(':').Append(strValue).Append(';');
             }
 

@@ -33,6 +33,11 @@ namespace Utilities.BRIVOVO
 
             runner.RunProcess(CabCommand, ExtractArguments(strFileURI, strDestinationFolder), 0,
                               out strOutput, out strLabel, out iExitCode);
+
+            if (iExitCode != 0)
+            {
+                throw new IOException("Extracting " + strFileURI + " failed (" + iExitCode + "): " + strOutput + strLabel);
+            }
         }
 
         public static void ExtractCab(string strFileURI, TemporaryDirectory tempDir)
@@ -49,6 +54,11 @@ namespace Utilities.BRIVOVO
 
             runner.RunProcess(CabCommand, CreateArguments(strTargetURI, tempDir.TempDirectoryString), 0,
                               out strOutput, out strLabel, out iExitCode);
+
+            if (iExitCode != 0)
+            {
+                throw new IOException("Creating " + strTargetURI + " failed (" + iExitCode + "): " + strOutput + strLabel);
+            }
         }
 
         /// <summary>

@@ -239,7 +239,11 @@ namespace Utilities
                 string strLHSKey = drThisRowLHS[strKey].ToString().Trim();
                 string strRHSKey = drThisRowRHS[strKey].ToString().Trim();
 
-                int nCompareResult = strLHSKey.CompareTo(strRHSKey);
+                // a key that isn't text is compared by its value, the way the views sorted it
+                object objLHSKey = drThisRowLHS[strKey];
+                int nCompareResult = (objLHSKey is IComparable && !(objLHSKey is string) && objLHSKey.GetType() == drThisRowRHS[strKey].GetType())
+                    ? ((IComparable)objLHSKey).CompareTo(drThisRowRHS[strKey])
+                    : strLHSKey.CompareTo(strRHSKey);
 
                 // are equal
                 if (nCompareResult == 0)

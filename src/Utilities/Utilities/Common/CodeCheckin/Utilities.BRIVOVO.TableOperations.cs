@@ -312,8 +312,6 @@ namespace Utilities
         /// </summary>
         public static void CopyTable(DataTable dtSource, DataTable dtDestination)
         {
-            dtDestination.Clear();
-
             // remove any relation that uses the destination table
             if (dtDestination.DataSet != null)
             {
@@ -336,20 +334,32 @@ namespace Utilities
 
                     if (bUsesTable)
                     {
+                        if (drRelation.ChildKeyConstraint != null)
+                            drRelation.ChildTable.Constraints.Remove(drRelation.ChildKeyConstraint);
                         dtDestination.DataSet.Relations.Remove(drRelation);
                         nRelationPos--;
                     }
                 }
             }
 
+            dtDestination.Clear();
+            dtDestination.Constraints.Clear();
             dtDestination.Columns.Clear();
             dtDestination.TableName = dtSource.TableName;
 
             // copy the columns
             foreach (DataColumn dcColumn in dtSource.Columns)
             {
-                dtDestination.Columns.Add(dcColumn.ColumnName);
+                dtDestination.Columns.Add(new DataColumn(dcColumn.ColumnName, dcColumn.DataType, dcColumn.Expression));
             }
+
+            // copy the primary key
+            DataColumn[] dcArrPrimaryKey = new DataColumn[dtSource.PrimaryKey.Length];
+            for (int nKeyPos = 0; nKeyPos < dcArrPrimaryKey.Length; nKeyPos++)
+            {
+                dcArrPrimaryKey[nKeyPos] = dtDestination.Columns[dtSource.PrimaryKey[nKeyPos].ColumnName];
+            }
+            dtDestination.PrimaryKey = dcArrPrimaryKey;
 
             // copy the rows
             foreach (DataRow drRow in dtSource.Rows)
@@ -368,7 +378,7 @@ namespace Utilities
             {
                 if (!dtTarget.Columns.Contains(dcColumn.ColumnName))
                 {
-                    dtTarget.Columns.Add(dcColumn.ColumnName);
+                    dtTarget.Columns.Add(dcColumn.ColumnName, dcColumn.DataType);
                 }
             }
 
