@@ -160,8 +160,8 @@ namespace Utilities
          // Make a list of the directories to check.
          List<DirectoryInfo> directoriesLeftToCheck = new List<DirectoryInfo>();
 
-         Boolean strPathExists = Directory.Exists(strDirectoryPath);
-         if (strPathExists)
+         Boolean bPathExists = Directory.Exists(strDirectoryPath);
+         if (bPathExists)
          {
             DirectoryInfo dirInfo = new DirectoryInfo(strDirectoryPath);
             directoriesLeftToCheck.Add(dirInfo);

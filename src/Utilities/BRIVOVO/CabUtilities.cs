@@ -28,15 +28,15 @@ namespace Utilities.BRIVOVO
 
             ProcessThreads.ProcessRunner runner = new ProcessThreads.ProcessRunner();
             string strOutput = "";
-            string strLabel = "";
+            string strError = "";
             int iExitCode = 0;
 
             runner.RunProcess(CabCommand, ExtractArguments(strFileURI, strDestinationFolder), 0,
-                              out strOutput, out strLabel, out iExitCode);
+                              out strOutput, out strError, out iExitCode);
 
             if (iExitCode != 0)
             {
-                throw new IOException("Extracting " + strFileURI + " failed (" + iExitCode + "): " + strOutput + strLabel);
+                throw new IOException("Extracting " + strFileURI + " failed (" + iExitCode + "): " + strOutput + strError);
             }
         }
 
@@ -49,15 +49,15 @@ namespace Utilities.BRIVOVO
         {
             ProcessThreads.ProcessRunner runner = new ProcessThreads.ProcessRunner();
             string strOutput = "";
-            string strLabel = "";
+            string strError = "";
             int iExitCode = 0;
 
             runner.RunProcess(CabCommand, CreateArguments(strTargetURI, tempDir.TempDirectoryString), 0,
-                              out strOutput, out strLabel, out iExitCode);
+                              out strOutput, out strError, out iExitCode);
 
             if (iExitCode != 0)
             {
-                throw new IOException("Creating " + strTargetURI + " failed (" + iExitCode + "): " + strOutput + strLabel);
+                throw new IOException("Creating " + strTargetURI + " failed (" + iExitCode + "): " + strOutput + strError);
             }
         }
 

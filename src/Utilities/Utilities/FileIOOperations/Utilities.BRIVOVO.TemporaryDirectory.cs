@@ -93,11 +93,11 @@ namespace Utilities.BRIVOVO
         /// <summary>
         ///  Recursive function, overrides the read only attributes of files and deletes the file
         /// </summary>
-        private void DeleteReadFiles(string strExistingDBPath)
+        private void DeleteReadFiles(string strDirectoryPath)
         {
 
-            String[] arrStrFileNames = Directory.GetFiles(strExistingDBPath);
-            String[] arrStrDirectoryNames = Directory.GetDirectories(strExistingDBPath);
+            String[] arrStrFileNames = Directory.GetFiles(strDirectoryPath);
+            String[] arrStrDirectoryNames = Directory.GetDirectories(strDirectoryPath);
 
             foreach (string strFileName in arrStrFileNames)
             {
@@ -110,7 +110,7 @@ namespace Utilities.BRIVOVO
                 DeleteReadFiles(strDirectoryName);
             }
 
-            Directory.Delete(strExistingDBPath, false);
+            Directory.Delete(strDirectoryPath, false);
         }
 
         #endregion

@@ -11,15 +11,15 @@ namespace Utilities
         // Parameters:
         //		drLHS:		Left side data row
         //		drRHS:		Right side data row
-        //		strColName:	Name of column to compare
+        //		strFieldName:	Name of column to compare
         // Returns:
         //		True or False value, indicating columns contain equal data or not
         public static bool CompareField(DataRow drLHS, DataRow drRHS, string strFieldName)
         {
-            string strLHSCheckin = drLHS[strFieldName].ToString().Trim();
-            string strRHSCheckin = drRHS[strFieldName].ToString().Trim();
+            string strLHSValue = drLHS[strFieldName].ToString().Trim();
+            string strRHSValue = drRHS[strFieldName].ToString().Trim();
 
-            if(!strLHSCheckin.Equals(strRHSCheckin))
+            if(!strLHSValue.Equals(strRHSValue))
                 return false;
 
             return true;

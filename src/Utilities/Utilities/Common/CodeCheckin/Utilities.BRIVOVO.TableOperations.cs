@@ -188,11 +188,11 @@ namespace Utilities
                 if (dsReturn.Tables.Contains(dtTwoTable.TableName))
                 {
                     // store the other table with the same name
-                    DataTable dtTwo = dsReturn.Tables[dtTwoTable.TableName];
+                    DataTable dtOneTableCopy = dsReturn.Tables[dtTwoTable.TableName];
                     // remove this table
                     dsReturn.Tables.Remove(dtTwoTable.TableName);
 
-                    dtTwoTableCopy = TableOperations.Append(dtTwo, dtTwoTable);
+                    dtTwoTableCopy = TableOperations.Append(dtOneTableCopy, dtTwoTable);
                 }
                 // if removing duplicates, do that on the return table
 
@@ -559,15 +559,15 @@ namespace Utilities
                 return SourceTable.Copy();
             }
 
-            System.Collections.ArrayList sa = new System.Collections.ArrayList();
+            System.Collections.ArrayList arrLstColumnNames = new System.Collections.ArrayList();
 
             foreach (DataColumn dc in Fields)
             {
-                sa.Add(dc.ColumnName.ToString());
+                arrLstColumnNames.Add(dc.ColumnName.ToString());
             }
 
-            string[] strArrColumnNames = new string[sa.Count];
-            sa.ToArray().CopyTo(strArrColumnNames, 0);
+            string[] strArrColumnNames = new string[arrLstColumnNames.Count];
+            arrLstColumnNames.ToArray().CopyTo(strArrColumnNames, 0);
 
             return SelectDistinct(SourceTable, strArrColumnNames);
         }
@@ -642,15 +642,15 @@ namespace Utilities
 
         public static void SelectDistinctWithRef(ref DataTable dtTable, DataColumnCollection Fields)
         {
-            System.Collections.ArrayList sa = new System.Collections.ArrayList();
+            System.Collections.ArrayList arrLstColumnNames = new System.Collections.ArrayList();
 
             foreach (DataColumn dc in Fields)
             {
-                sa.Add(dc.ColumnName.ToString());
+                arrLstColumnNames.Add(dc.ColumnName.ToString());
             }
 
-            string[] strArrColumnNames = new string[sa.Count];
-            sa.ToArray().CopyTo(strArrColumnNames, 0);
+            string[] strArrColumnNames = new string[arrLstColumnNames.Count];
+            arrLstColumnNames.ToArray().CopyTo(strArrColumnNames, 0);
 
             SelectDistinctWithRef(ref dtTable, strArrColumnNames);
         }
