@@ -105,10 +105,8 @@ namespace Utilities
       public static void ConstructNestedFoldersIfNeeded(String strFullPathToFolder)
       {
          DirectoryInfo dirInfo = new DirectoryInfo(strFullPathToFolder);
-         // Get the active path to be checked and created if not existing.
-         String strActivePath = strFullPathToFolder;
          // Get each subfolder as defined by the directory separators.
-         String[] lstFolders = strActivePath.Split(Path.DirectorySeparatorChar);
+         String[] lstFolders = strFullPathToFolder.Split(Path.DirectorySeparatorChar);
          // Start with an empty string.
          String strTempPath = null;
 
@@ -263,8 +261,7 @@ namespace Utilities
       /// <returns>Returns the string with all given characters replaced by the spercified string.</returns>
       private static String ReplaceCharactersInString(String strTargetString, String strCharactersToReplace, String strReplaceCharactersWith)
       {
-         String strUseableList = String.Format("{0}", strCharactersToReplace);
-         Regex removeCharactersRegex = new Regex(String.Format("[{0}]", Regex.Escape(strUseableList)));
+         Regex removeCharactersRegex = new Regex(String.Format("[{0}]", Regex.Escape(strCharactersToReplace)));
          String strRemovedString = removeCharactersRegex.Replace(strTargetString, strReplaceCharactersWith);
 
          return strRemovedString;

@@ -35,7 +35,7 @@ namespace Utilities.BRIVOVO
         {                        
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.Load(@strCatalogURI);
+            xmlDoc.Load(strCatalogURI);
 
             return ValidateCatalog(xmlDoc);
         }
@@ -59,9 +59,6 @@ namespace Utilities.BRIVOVO
             Stream strm;
             XmlReader reader;
             
-            // Get the schema list
-            String[] strSchemas = assem.GetManifestResourceNames();
-
             strProp = "openmanage/cm/dm";
             // Target namespace
             dmAttr = doc.CreateAttribute("xmlns");

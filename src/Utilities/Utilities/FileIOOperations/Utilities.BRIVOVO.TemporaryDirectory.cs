@@ -126,8 +126,7 @@ namespace Utilities.BRIVOVO
             get { return m_strDefaultPath; }
             set
             {
-                string strPassedInPath = value;
-                m_strDefaultPath = Path.GetFullPath(strPassedInPath);
+                m_strDefaultPath = Path.GetFullPath(value);
             }
         }
         #endregion

@@ -36,7 +36,7 @@ namespace Utilities
 
         public static bool CompareRelations(DataRow drLHS, DataRow drRHS, string strRelationName)
         {
-            return (bool)TableCompare.CompareRelations(drLHS, drRHS, strRelationName, strRelationName, (ArrayList)null);
+            return TableCompare.CompareRelations(drLHS, drRHS, strRelationName, strRelationName, (ArrayList)null);
         }
         
         // Summary:
@@ -51,7 +51,7 @@ namespace Utilities
         //
         public static bool CompareRelations(DataRow drLHS, DataRow drRHS, string strLHSRelation, string strRHSRelation)
         {
-            return (bool)TableCompare.CompareRelations(drLHS, drRHS, strLHSRelation, strRHSRelation, (ArrayList)null);
+            return TableCompare.CompareRelations(drLHS, drRHS, strLHSRelation, strRHSRelation, (ArrayList)null);
         }
 
         // Summary:

@@ -563,7 +563,7 @@ namespace Utilities
 
             foreach (DataColumn dc in Fields)
             {
-                arrLstColumnNames.Add(dc.ColumnName.ToString());
+                arrLstColumnNames.Add(dc.ColumnName);
             }
 
             string[] strArrColumnNames = new string[arrLstColumnNames.Count];
@@ -646,7 +646,7 @@ namespace Utilities
 
             foreach (DataColumn dc in Fields)
             {
-                arrLstColumnNames.Add(dc.ColumnName.ToString());
+                arrLstColumnNames.Add(dc.ColumnName);
             }
 
             string[] strArrColumnNames = new string[arrLstColumnNames.Count];
